@@ -184,7 +184,7 @@ public class PlayerController : MonoBehaviour
         }
         if (Input.GetKeyDown(KeyCode.W))
         {
-            if(GameController.instance.gameMode==GameMode.STANDART)
+            if(GameController.instance.gameMode==GameMode.NORMAL)
                 LevelManager.instance.LEVEL += 5;
             else
                 ImpuzzlebleManager.instance.LAST_COMPLETED_LEVEL_ID+= 5;

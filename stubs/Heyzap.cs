@@ -1,0 +1,78 @@
+// Stand-in for the Heyzap ads SDK, not its code: logs what it is asked and answers the listeners as
+// the SDK would (a rewarded fetch answers "available" a second later; a rewarded show completes).
+using UnityEngine;
+
+namespace Heyzap
+{
+    public static class HeyzapAds
+    {
+        public static void Start(string publisherId, int options)
+        {
+            Debug.Log("[Heyzap] Start " + publisherId);
+            HZIncentivizedAd.available = false;
+        }
+
+        public static void SetGdprConsent(bool consent) { Debug.Log("[Heyzap] SetGdprConsent " + consent); }
+    }
+
+    public static class HZInterstitialAd
+    {
+        public delegate void AdDisplayListener(string adState, string adTag);
+
+        static AdDisplayListener listener;
+
+        public static void SetDisplayListener(AdDisplayListener displayListener) { listener = displayListener; }
+
+        // the SDK fetches its interstitials by itself
+        public static bool IsAvailable() => true;
+
+        public static void Show()
+        {
+            Debug.Log("[Heyzap] interstitial shown");
+            listener?.Invoke("show", "");
+            listener?.Invoke("hide", "");
+        }
+    }
+
+    public static class HZIncentivizedAd
+    {
+        public delegate void AdDisplayListener(string adState, string adTag);
+
+        static AdDisplayListener listener;
+        internal static bool available;
+
+        public static void SetDisplayListener(AdDisplayListener displayListener) { listener = displayListener; }
+
+        public static bool IsAvailable() => available;
+
+        public static void Fetch()
+        {
+            Debug.Log("[Heyzap] rewarded fetch");
+            PlayerLoop.later(1f, () =>
+            {
+                available = true;
+                listener?.Invoke("available", "");
+            });
+        }
+
+        public static void Show()
+        {
+            Debug.Log("[Heyzap] rewarded shown");
+            available = false;
+            listener?.Invoke("show", "");
+            listener?.Invoke("incentivized_result_complete", "");
+            listener?.Invoke("hide", "");
+        }
+    }
+
+    public class HZBannerShowOptions
+    {
+        public const string POSITION_BOTTOM = "bottom";
+        public string Position;
+    }
+
+    public static class HZBannerAd
+    {
+        public static void ShowWithOptions(HZBannerShowOptions options) { Debug.Log("[Heyzap] banner shown at " + options.Position); }
+    }
+}
