@@ -49,7 +49,7 @@ public static class Scene
             case "swipe":
                 var from = new Vector3(540, 960, 0);
                 Input.Touch(from);
-                PlayerLoop.Step();
+                step();
                 Input.Touch(from + words[1] switch
                 {
                     "up" => new Vector3(0, 300, 0),
@@ -58,19 +58,19 @@ public static class Scene
                     "right" => new Vector3(300, 0, 0),
                     _ => throw new ArgumentException(words[1])
                 });
-                PlayerLoop.Step();
+                step();
                 Input.Release();
                 break;
             case "tap":
                 Input.Touch(new Vector3(540, 200, 0));
-                PlayerLoop.Step();
+                step();
                 Input.Release();
                 break;
             case "key":
                 Input.PressKey(Enum.Parse<KeyCode>(words[1].ToUpperInvariant()));
                 break;
             case "wait":
-                for (float t = 0; t < float.Parse(words[1], CultureInfo.InvariantCulture); t += 1f / 60f) PlayerLoop.Step();
+                for (float t = 0; t < float.Parse(words[1], CultureInfo.InvariantCulture); t += 1f / 60f) step();
                 return;
             case "click":
                 int n = words.Length > 2 ? int.Parse(words[2]) : 1;
@@ -94,23 +94,34 @@ public static class Scene
         int frames = 0;
         do
         {
-            PlayerLoop.Step();
+            step();
         }
         while (++frames < 600 && PlayerLoop.Busy(3f));
     }
 
-    // the board, LEVEL, then what was shown or hidden and the texts and pictures that changed
+    // the board and LEVEL
     public static string describe()
     {
-        var text = new StringBuilder(TextView.Render());
-        text.Append("LEVEL " + LevelManager.instance.LEVEL);
-        if (GameController.instance.gameMode == GameMode.IMPUZZLEBLE) text.Append(", impuzzle level " + GameController.instance.lastPlayedImpuzzleLevel);
-        text.AppendLine();
+        string level = "LEVEL " + LevelManager.instance.LEVEL;
+        if (GameController.instance.gameMode == GameMode.IMPUZZLEBLE) level += ", impuzzle level " + GameController.instance.lastPlayedImpuzzleLevel;
+        return TextView.Render() + level + "\n";
+    }
+
+    // a frame, then what it showed or hid and the texts and pictures it changed
+    static void step()
+    {
+        PlayerLoop.Step();
+        var text = new StringBuilder();
 
         var ui = Resources.FindObjectsOfTypeAll<GameObject>().Where(go => onCanvas(go.transform)).ToList();
         bool changed(GameObject go) => shown.TryGetValue(go, out bool was) ? was != go.activeInHierarchy : go.activeInHierarchy;
         var changes = ui.Where(go => changed(go) && !(go.transform.parent != null && changed(go.transform.parent.gameObject))).ToList();
-        if (changes.Any(go => go.activeInHierarchy)) text.AppendLine("shown: " + string.Join(", ", changes.Where(go => go.activeInHierarchy).Select(go => go.name)));
+        string tree(GameObject go)
+        {
+            var inside = ui.Where(c => c.transform.parent == go.transform && c.activeSelf).Select(tree).ToList();
+            return go.name + (go.GetComponent<Text>() is Text t ? $" \"{t.text}\"" : "") + (inside.Count > 0 ? "[" + string.Join(", ", inside) + "]" : "");
+        }
+        if (changes.Any(go => go.activeInHierarchy)) text.AppendLine("shown: " + string.Join(", ", changes.Where(go => go.activeInHierarchy).Select(tree)));
         if (changes.Any(go => !go.activeInHierarchy)) text.AppendLine("hidden: " + string.Join(", ", changes.Where(go => !go.activeInHierarchy).Select(go => go.name)));
         foreach (GameObject go in ui)
         {
@@ -120,10 +131,13 @@ public static class Scene
             if (label != null) texts[label] = label.text;
             Image image = go.GetComponent<Image>();
             if (image != null && sprites.TryGetValue(image, out Sprite was) && was != image.sprite)
-                text.AppendLine($"image {go.name}: {image.sprite?.name} {image.rectTransform.sizeDelta.x}x{image.rectTransform.sizeDelta.y}");
+            {
+                Rect size = image.rectTransform.rect;
+                text.AppendLine($"image {go.name}: {image.sprite?.name}" + (size.width > 0 ? $" {size.width}x{size.height}" : ""));
+            }
             if (image != null) sprites[image] = image.sprite;
         }
-        return text.ToString();
+        Console.Write(text);
     }
 
     static bool onCanvas(Transform t) => t != null && (t.parent == canvas || onCanvas(t.parent));
@@ -149,6 +163,8 @@ public static class Scene
         player.bgPlane = GameObject.CreatePrimitive(PrimitiveType.Cube);
         player.bgPlane.transform.position = new Vector3(0, -1, 0);
         player.bgMaterialList = new List<Material> { new Material { color = new Color(0.9f, 0.9f, 1f) }, new Material { color = new Color(1f, 0.9f, 0.9f) } };
+        player.skinMainColorList = new List<Color> { new Color(1, 1, 1), new Color(0.1f, 0.8f, 0.3f), new Color(0.6f, 0.2f, 0.9f), new Color(1f, 0.5f, 0.7f) };
+        player.skinTellerImageColorList = player.skinMainColorList;
         player.skinGameobjectList = new List<GameObject>();
         for (int i = 0; i < 4; i++)
         {
@@ -156,10 +172,9 @@ public static class Scene
             skin.name = "skin" + i;
             skin.transform.SetParent(ball.transform, false);
             skin.SetActive(i == 0);
+            skin.GetComponent<MeshRenderer>().material.color = player.skinMainColorList[i];
             player.skinGameobjectList.Add(skin);
         }
-        player.skinMainColorList = new List<Color> { new Color(1, 1, 1), new Color(0.1f, 0.8f, 0.3f), new Color(0.6f, 0.2f, 0.9f), new Color(1f, 0.5f, 0.7f) };
-        player.skinTellerImageColorList = player.skinMainColorList;
 
         GameController game = managers.AddComponent<GameController>();
         game.myPlayerController = player;

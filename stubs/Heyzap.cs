@@ -1,5 +1,5 @@
 // Stand-in for the Heyzap ads SDK, not its code: logs what it is asked and answers the listeners as
-// the SDK would (a rewarded fetch answers "available" a second later; a rewarded show completes).
+// the SDK would: a rewarded fetch answers "available", a rewarded show completes, each a second later.
 using UnityEngine;
 
 namespace Heyzap
@@ -60,8 +60,11 @@ namespace Heyzap
             Debug.Log("[Heyzap] rewarded shown");
             available = false;
             listener?.Invoke("show", "");
-            listener?.Invoke("incentivized_result_complete", "");
-            listener?.Invoke("hide", "");
+            PlayerLoop.later(1f, () =>
+            {
+                listener?.Invoke("incentivized_result_complete", "");
+                listener?.Invoke("hide", "");
+            });
         }
     }
 

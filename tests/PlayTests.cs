@@ -1,26 +1,17 @@
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-public class PlayTests
+public class PlayTests : SceneTest
 {
-    public PlayTests()
-    {
-        PlayerPrefs.DeleteAll();
-        Scene.build();
-    }
-
     [Fact]
     public void PaintingTheWholeFirstLevelBringsTheSecondUnpainted()
     {
-        Scene.run("swipe right");
-        Scene.run("swipe down");
+        run("swipe right", "swipe down");
         Assert.Equal(0, LevelManager.instance.LEVEL);
-        Scene.run("swipe left");
+        run("swipe left");
 
         Assert.Equal(1, LevelManager.instance.LEVEL);
-        Assert.Equal(LevelManager.instance.levelList[1].Trim().Replace('o', '@') + "\n", TextView.Render().Split("@ ball")[0]);
+        Assert.Equal(unpaintedBoard(1), board);
     }
 
     [Fact]
