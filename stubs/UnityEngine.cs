@@ -194,7 +194,7 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
     }
 
-    public struct Vector3 : IEquatable<Vector3>
+    public struct Vector3
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
@@ -206,10 +206,8 @@ namespace UnityEngine
         public static bool operator ==(Vector3 a, Vector3 b) => Distance(a, b) < 1e-5f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public static float Distance(Vector3 a, Vector3 b) => (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y) + (a.z - b.z) * (a.z - b.z));
-        public bool Equals(Vector3 other) => this == other;
         public override bool Equals(object other) => other is Vector3 v && this == v;
         public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() => $"({x:0.0}, {y:0.0}, {z:0.0})";
     }
 
     public struct Color
@@ -267,9 +265,8 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Rect rect;
-        public Texture2D texture;
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { rect = rect };
     }
 
     public class TextAsset : Object
@@ -329,7 +326,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
     }
 
-    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer, OSXPlayer }
+    public enum RuntimePlatform { LinuxPlayer, IPhonePlayer, OSXPlayer }
 
     public static class Application
     {
@@ -456,8 +453,8 @@ namespace UnityEngine
             coroutines.Clear();
             DG.Tweening.DOTween.running.Clear();
             Time.time = 0;
-            Input.endFrame();
             Input.Release();
+            Input.endFrame();
         }
     }
 
