@@ -1,5 +1,5 @@
 // Stand-in for the Heyzap ads SDK, not its code: logs what it is asked and answers the listeners as
-// the SDK would: a rewarded fetch answers "available", a rewarded show completes, each a second later.
+// the SDK would: a rewarded fetch answers "available", a rewarded show completes (or, set by a test, is closed early), each a second later.
 using UnityEngine;
 
 namespace Heyzap
@@ -10,6 +10,7 @@ namespace Heyzap
         {
             Debug.Log("[Heyzap] Start " + publisherId);
             HZIncentivizedAd.available = false;
+            HZIncentivizedAd.closedBeforeComplete = false;
         }
 
         public static void SetGdprConsent(bool consent) { Debug.Log("[Heyzap] SetGdprConsent " + consent); }
@@ -40,6 +41,7 @@ namespace Heyzap
 
         static AdDisplayListener listener;
         internal static bool available;
+        internal static bool closedBeforeComplete; // a test's own call sets it: the user closes the ad early
 
         public static void SetDisplayListener(AdDisplayListener displayListener) { listener = displayListener; }
 
@@ -62,7 +64,7 @@ namespace Heyzap
             listener?.Invoke("show", "");
             PlayerLoop.later(1f, () =>
             {
-                listener?.Invoke("incentivized_result_complete", "");
+                listener?.Invoke(closedBeforeComplete ? "incentivized_result_incomplete" : "incentivized_result_complete", "");
                 listener?.Invoke("hide", "");
             });
         }

@@ -1,3 +1,5 @@
+using Heyzap;
+using UnityEngine;
 using Xunit;
 
 public class FlowTests : SceneTest
@@ -24,6 +26,26 @@ public class FlowTests : SceneTest
         Assert.Equal(1, LevelManager.instance.LEVEL);
         Assert.True(visible("replay"));
         Assert.True(visible("skip"));
+    }
+
+    [Fact]
+    public void SkipWithNoAdLoadedOrAnAdClosedEarlyLeavesTheButtonsAndTheLevel()
+    {
+        HZIncentivizedAd.available = false;
+        run("click skip");
+        Assert.Equal(0, LevelManager.instance.LEVEL);
+        Assert.True(visible("replay") && visible("skip"));
+
+        HZIncentivizedAd.closedBeforeComplete = true;
+        run("click skip");
+        Assert.Equal(0, LevelManager.instance.LEVEL);
+        Assert.True(visible("replay") && visible("skip"));
+    }
+
+    [Fact]
+    public void TheFirstStartStoresNoPrivacyConsentTheUserWasNotAskedFor()
+    {
+        Assert.Equal(0, PlayerPrefs.GetInt("HAS_ACCEPTED_GDPR"));
     }
 
     [Fact]

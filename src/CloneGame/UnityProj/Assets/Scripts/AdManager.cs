@@ -35,6 +35,12 @@ public class AdManager : MonoBehaviour
                 onIncentivizedAdSuccess();
             }
 
+            if(adState.Equals("incentivized_result_incomplete"))
+            {
+                UIController.instance.replayButton.gameObject.SetActive(true);
+                HZIncentivizedAd.Fetch();
+            }
+
             if(adState.Equals("available"))
             {
                 if(GameController.instance.gameMode == GameMode.NORMAL)
@@ -67,8 +73,7 @@ public class AdManager : MonoBehaviour
 
         if (HAS_ACCEPTED_GDPR == 0)
         {
-            HAS_ACCEPTED_GDPR = 1;
-            HeyzapAds.SetGdprConsent(true);
+            HeyzapAds.SetGdprConsent(false);
         }
     }
 
@@ -141,6 +146,11 @@ public class AdManager : MonoBehaviour
 
     public void ShowIncentivizedAdForSkipLevel()
     {
+        if (!isIncentivizedAvailable())
+        {
+            fetchIncentivizedAd();
+            return;
+        }
         UIController.instance.replayButton.gameObject.SetActive(false);
         UIController.instance.skipButton.gameObject.SetActive(false);
         adSuccess = () =>
