@@ -220,7 +220,7 @@ public class PlayerController : MonoBehaviour
 
             if (SettingsManager.instance.settingsOn && previousPos.y <= Screen.height * 0.9f)
             {
-                SettingsManager.instance.hideIfAcitve();
+                SettingsManager.instance.hideIfActive();
             }
 
             if (GameController.instance.gameState == GameStates.IN_INTRO_POINTER_ANIMATION)

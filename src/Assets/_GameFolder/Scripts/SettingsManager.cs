@@ -108,7 +108,7 @@ public class SettingsManager : MonoBehaviour
         settingsButtonClicked();
     }
 
-    public void hideIfAcitve()
+    public void hideIfActive()
     {
         if(settingsOn)
         {
