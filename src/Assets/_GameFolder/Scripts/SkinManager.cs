@@ -60,10 +60,7 @@ class SkinManager : MonoBehaviour
     {
         for (int i = 0; i < skinGridItemList.Count; i++)
         {
-            SkinDefinition sd = skinDefinitionList[i];
-            SkinGridItem sgi = skinGridItemList[i];
-
-            sgi.init(i, getLockStateBySkinId(i), sd);
+            skinGridItemList[i].init(i, getLockStateBySkinId(i), skinDefinitionList[i]);
         }
 
     }
@@ -96,8 +93,7 @@ class SkinManager : MonoBehaviour
 
     public void unlock(SkinGridItem skinGridItem)
     {
-        string cId = COMPLETED_SKIN_IDS;
-        COMPLETED_SKIN_IDS = cId +"_"+ skinGridItem.getId()+"_";
+        COMPLETED_SKIN_IDS += "_"+ skinGridItem.getId()+"_";
 
         skinGridItem.unlock();
 
@@ -120,8 +116,7 @@ class SkinManager : MonoBehaviour
         skinsText.text = "+skins";
         skinUnlem.SetActive(false);
 
-        Color temp = GameController.instance.myPlayerController.getBasicCharColor();
-        skinGridItemList[0].skinImageContainer.color = temp;
+        skinGridItemList[0].skinImageContainer.color = GameController.instance.myPlayerController.getBasicCharColor();
 
         UIController.instance.skinUnlockedPanel.SetActive(false);
         skinPanel.SetActive(true);
