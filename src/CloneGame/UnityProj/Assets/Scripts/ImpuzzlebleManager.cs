@@ -57,10 +57,10 @@ public class ImpuzzlebleManager : MonoBehaviour
             impuzzlebleGridItemList.Add(impuzzlebleGridItem);
         }
 
-        ImpuzzlebleGridItem impuzzlebleGridItem2 = Instantiate(impuzzlebleGridItemPrefab);
-        impuzzlebleGridItem2.transform.SetParent(gridParent);
-        impuzzlebleGridItem2.setComingSoon();
-        impuzzlebleGridItem2.gameObject.SetActive(true);
+        ImpuzzlebleGridItem comingSoonGridItem = Instantiate(impuzzlebleGridItemPrefab);
+        comingSoonGridItem.transform.SetParent(gridParent);
+        comingSoonGridItem.setComingSoon();
+        comingSoonGridItem.gameObject.SetActive(true);
 
         int rowCount = Mathf.CeilToInt(count / 3f);
         viewPort.rectTransform.sizeDelta = new Vector2(viewPort.rectTransform.sizeDelta.x, (rowCount - 4) * 300 + (rowCount > 4 ? 300 : 0));
